@@ -38,9 +38,11 @@ public class CPSController : MonoBehaviour {
 		}
 	}
 	void Update(){
-		// This counts the queue down by one each frame without resending the stored codes.
-		if (PlayerPrefs.GetInt ("AcheivementProgress") > 0) {
+		// Sends one queued code a frame, the last queued first, while ReportScore would send it.
+		if (PlayerPrefs.GetInt ("AcheivementProgress") > 0 && Application.internetReachability == NetworkReachability.ReachableViaLocalAreaNetwork) {
+			string code = PlayerPrefs.GetString ("AcheivementProgress" + PlayerPrefs.GetInt ("AcheivementProgress"));
 			PlayerPrefs.SetInt ("AcheivementProgress", PlayerPrefs.GetInt ("AcheivementProgress") - 1);
+			ReportScore (code);
 		}
 	}
 

@@ -157,6 +157,7 @@ public class CharacterMovement : MonoBehaviour {
         while(true){
             int checkValue = 0;
             int checkNum = 0;
+            check = true;
             do{
                 // Negated so that tilting with acceleration.x positive gives a negative angle;
                 // full tilt (x = 1) maps to -90.
@@ -172,8 +173,6 @@ public class CharacterMovement : MonoBehaviour {
                 yield return new WaitForSeconds (0.02f);
                 checkNum++;
                 if(checkNum >= 5){
-                    // check is never set back to true, so after the first burst each later loop
-                    // takes a single sample.
                     check = false;
                 }
             }while(check);

@@ -222,6 +222,8 @@ public class GameController : MonoBehaviour {
         if (!PlayerPrefs.HasKey ("RatingTime")) {
 			DateTime now = DateTime.Now;
 			startT = now.Add(new TimeSpan(-48, 0, 0));
+		} else {
+			startT = DateTime.Parse (PlayerPrefs.GetString ("RatingTime"));
 		}
 		PlayerPrefs.SetInt ("numberOfLaunching", PlayerPrefs.GetInt ("numberOfLaunching") + 1);
 		EventNativePlugin.CancelAllNoticefication ();

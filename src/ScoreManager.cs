@@ -19,8 +19,7 @@ public class ScoreManager : MonoBehaviour {
 	// Use this for initialization
     void Start()
     {
-        // World positions captured at start, presumably as a point to restore from; resetPosition
-        // does nothing at present.
+        // World positions captured at start, which resetPosition restores.
         SPrePosition = Score.rectTransform.position;
         SBgPrePosition = ScoreBg.rectTransform.position;
 	}
@@ -45,5 +44,7 @@ public class ScoreManager : MonoBehaviour {
 
     public void resetPosition()
     {
+        Score.rectTransform.position = SPrePosition;
+        ScoreBg.rectTransform.position = SBgPrePosition;
     }
 }

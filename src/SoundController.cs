@@ -33,11 +33,11 @@ public class SoundController : MonoBehaviour {
 	
 	// Update is called once per frame
 	void Update () {
-        // A volume of exactly 1 mutes every source here, so a full-volume slider and the mute
-        // state share the same value. Only the last source is checked to detect a change.
+        // A volume of 0, the mute switch's other value, mutes every source. Only the last source
+        // is checked to detect a change.
         if (ALLSound.Length > 1)
         {
-            if (PlayerPrefs.GetFloat("ALLSound") == 1)
+            if (PlayerPrefs.GetFloat("ALLSound") == 0)
             {
                 if(!ALLSound[ALLSound.Length - 1].mute)
                 {

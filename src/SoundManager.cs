@@ -35,7 +35,7 @@ public class SoundManager : MonoBehaviour {
     }
     void Start()
     {
-        // First run defaults to 1, which the SoundController reads as muted.
+        // First run defaults to 1, full volume.
         if (!PlayerPrefs.HasKey("ALLSound"))
             PlayerPrefs.SetFloat("ALLSound", 1);
         instance.ChangeSoundVolume();
