@@ -10,6 +10,9 @@ public abstract class Play {
 	protected Play(){
 		Scene.Build ();
 		Random.InitState (7);
+		// A new launch starts with the controller's statics as declared.
+		EvsarixController.adView = null;
+		typeof(EvsarixController).GetField ("showingBanner", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).SetValue (null, true);
 	}
 
 	protected static void Launch(){

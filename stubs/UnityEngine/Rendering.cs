@@ -38,7 +38,10 @@ namespace UnityEngine
 
 	public class Mesh : Object
 	{
-		public Vector3[] vertices = new Vector3[0], normals = new Vector3[0];
+		Vector3[] v = new Vector3[0];
+		/// <summary>Set copies the array, as in Unity (CreateMesh hands every mesh the same one).</summary>
+		public Vector3[] vertices { get => v; set => v = (Vector3[])value.Clone(); }
+		public Vector3[] normals = new Vector3[0];
 		public Vector2[] uv = new Vector2[0];
 		public int[] triangles = new int[0];
 		public void Clear() { vertices = new Vector3[0]; normals = new Vector3[0]; uv = new Vector2[0]; triangles = new int[0]; }
