@@ -23,7 +23,7 @@ public class CharacterTests : Rounds {
 		Assert.Contains (4, Unlocked ());
 		Rider (4);
 		Do ("click CharacterMovement.CloseTutorial", "wait 1");
-		GC.videoRandom = -1;
+		Gc.videoRandom = -1;
 		// Character 4 speaks with the Woman voices only.
 		SoundManager sm = SoundManager.instance;
 		bool woman = false, other = false;
@@ -68,11 +68,11 @@ public class CharacterTests : Rounds {
 		Launch ();
 		EndAt (0, score);
 		Do ("wait 2");
-		Assert.Equal (text, GC.RemainScore.text);
-		Assert.Equal (GC.Icon [icon], GC.CharImage.sprite);
-		Assert.Equal (icon != 0, GC.LockImage.gameObject.activeSelf);
+		Assert.Equal (text, Gc.RemainScore.text);
+		Assert.Equal (Gc.Icon [icon], Gc.CharImage.sprite);
+		Assert.Equal (icon != 0, Gc.LockImage.gameObject.activeSelf);
 		string[] parts = text.Split ('/');
-		Assert.Equal (float.Parse (parts [0]) / float.Parse (parts [1]), GC.barOnce.mySelf.localScale.x, 2);
+		Assert.Equal (float.Parse (parts [0]) / float.Parse (parts [1]), Gc.barOnce.mySelf.localScale.x, 2);
 	}
 
 	[Fact]
@@ -92,7 +92,7 @@ public class CharacterTests : Rounds {
 		Launch ();
 		Do ("click CharacterMovement.StartCoroutine Tutorial", "wait 0.2", "net none", "click ButtonPosition.unlockChar");
 		Assert.Equal ("5", CC.chooseCharacter);
-		Assert.True (GC.NoInternetPanel.gameObject.activeSelf);
+		Assert.True (Gc.NoInternetPanel.gameObject.activeSelf);
 		Assert.DoesNotContain (5, Unlocked ());
 		Rider (0);
 	}

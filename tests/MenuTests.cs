@@ -6,8 +6,6 @@ using Xunit;
 
 /// <summary>Helpers for the menu and character tests: round ends with a chosen roll or a ridden score.</summary>
 public abstract class Rounds : Play {
-	protected static GameController GC => GameController.instance;
-
 	protected static void SetHoursBack(string key, double hours){
 		PlayerPrefs.SetString (key, DateTime.Now.AddHours (-hours).ToString ());
 	}
@@ -25,9 +23,9 @@ public abstract class Rounds : Play {
 	protected static void Finish(int score){
 		for (int i = 0; i < 60 && CharacterMovement.instance.Score < score; i++)
 			Ride (1);
-		for (int i = 0; i < 40 && GC.Situation != 3; i++) {
+		for (int i = 0; i < 40 && Gc.Situation != 3; i++) {
 			Do ("tilt 0.5", "wait 0.5");
-			if (GC.ContinPanel.gameObject.activeSelf)
+			if (Gc.ContinPanel.gameObject.activeSelf)
 				Do ("click GameController.EndGameMiddle", "wait 1");
 		}
 	}
@@ -44,8 +42,8 @@ public class MenuTests : Rounds {
 	public void J8_SettingsVolumeAndMute(){
 		Launch ();
 		Do ("click GameController.Setting", "wait 1");
-		Assert.Equal (2, GC.Situation);
-		Assert.True (Showing (GC.SettingPanel));
+		Assert.Equal (2, Gc.Situation);
+		Assert.True (Showing (Gc.SettingPanel));
 		Do ("touch 300", "click SoundController.MoveBar SliderControl");
 		Assert.Equal (0.5f, PlayerPrefs.GetFloat ("ALLSound"));
 		Assert.Equal (300, Engine.Find ("SliderControl").transform.position.x);
@@ -60,31 +58,31 @@ public class MenuTests : Rounds {
 		Assert.Equal ("Sound1", SoundSprite);
 		Muted (false);
 		Do ("key Escape", "wait 1");
-		Assert.Equal (1, GC.Situation);
-		Assert.True (Showing (GC.MainPanel));
-		Assert.False (Showing (GC.SettingPanel));
+		Assert.Equal (1, Gc.Situation);
+		Assert.True (Showing (Gc.MainPanel));
+		Assert.False (Showing (Gc.SettingPanel));
 	}
 
 	[Fact]
 	public void J9_BackKey(){
 		Launch ();
 		Do ("key A", "key Escape");
-		Assert.False (GC.NoInternetPanel.gameObject.activeSelf);
-		Assert.False (Showing (GC.QuitPanel));
+		Assert.False (Gc.NoInternetPanel.gameObject.activeSelf);
+		Assert.False (Showing (Gc.QuitPanel));
 		Do ("click GameController.Setting", "wait 1", "key Z", "wait 1");
-		Assert.Equal (1, GC.Situation);
-		Assert.False (Showing (GC.QuitPanel));
+		Assert.Equal (1, Gc.Situation);
+		Assert.False (Showing (Gc.QuitPanel));
 		Do ("click CharacterMovement.StartCoroutine Tutorial", "wait 0.2", "key Escape", "wait 1");
-		Assert.Equal (1, GC.Situation);
-		Assert.False (Showing (GC.TutorialPanel));
+		Assert.Equal (1, Gc.Situation);
+		Assert.False (Showing (Gc.TutorialPanel));
 		Do ("key Escape");
-		Assert.True (Showing (GC.QuitPanel));
-		Assert.Equal (0, GC.MainPanel.alpha);
+		Assert.True (Showing (Gc.QuitPanel));
+		Assert.Equal (0, Gc.MainPanel.alpha);
 		Do ("key Z");
-		Assert.False (Showing (GC.QuitPanel));
-		Assert.Equal (1, GC.MainPanel.alpha);
+		Assert.False (Showing (Gc.QuitPanel));
+		Assert.Equal (1, Gc.MainPanel.alpha);
 		Do ("key Escape", "click ButtonAction.QuitGame false");
-		Assert.False (Showing (GC.QuitPanel));
+		Assert.False (Showing (Gc.QuitPanel));
 		Assert.False (Application.quitRequested);
 		Do ("key Escape", "click ButtonAction.QuitGame true");
 		Assert.True (Application.quitRequested);
@@ -101,7 +99,7 @@ public class MenuTests : Rounds {
 			Ride (2);
 			Vector3 at = CharacterMovement.instance.transform.position;
 			Do ("pause", "wait 1");
-			Assert.True (Showing (GC.PausePanel));
+			Assert.True (Showing (Gc.PausePanel));
 			Assert.Equal (0, Time.timeScale);
 			Assert.Equal (at, CharacterMovement.instance.transform.position);
 			Assert.True (System.IO.File.Exists (file));
@@ -111,9 +109,9 @@ public class MenuTests : Rounds {
 			Do ("resume");
 			Assert.Equal (1, ChangeCharacter.instance.timeUnlock);
 			Assert.Equal (1, PlayerPrefs.GetInt ("CharacterState1"));
-			Assert.True (Showing (GC.PausePanel));
+			Assert.True (Showing (Gc.PausePanel));
 			Do ("click GameController.PauseReturn", "wait 0.2");
-			Assert.False (Showing (GC.PausePanel));
+			Assert.False (Showing (Gc.PausePanel));
 			Assert.Equal (1, Time.timeScale);
 			Assert.True (CharacterMovement.instance.pause);
 			Do ("wait 0.1");
@@ -154,16 +152,16 @@ public class MenuTests : Rounds {
 		Launch ();
 		StartRound ();
 		Finish (10);
-		Assert.True (GC.Rate.activeSelf);
+		Assert.True (Gc.Rate.activeSelf);
 		Do ("click GameController." + answer);
-		Assert.False (GC.Rate.activeSelf);
-		Assert.True (Showing (GC.ResultPanel));
+		Assert.False (Gc.Rate.activeSelf);
+		Assert.True (Showing (Gc.ResultPanel));
 		Assert.Equal (answer != "RemindMeLater", PlayerPrefs.GetInt ("Rating") == 1);
 		Assert.Equal (answer == "RateNow", Evsarix.AppEvent.AppEvents.placements.Contains ("Rate"));
 		Do ("click GameController.Replay", "wait 1");
 		Finish (10);
-		Assert.True (Showing (GC.ResultPanel));
-		Assert.False (GC.Rate.activeSelf);
+		Assert.True (Showing (Gc.ResultPanel));
+		Assert.False (Gc.Rate.activeSelf);
 	}
 
 	[Theory]
@@ -178,8 +176,8 @@ public class MenuTests : Rounds {
 		Launch ();
 		CharacterMovement.instance.returned = continuedBefore;
 		EndAt (roll, score);
-		Assert.Equal (offer, GC.ContinPanel.gameObject.activeSelf);
-		Assert.Equal (offer ? 5 : 3, GC.Situation);
+		Assert.Equal (offer, Gc.ContinPanel.gameObject.activeSelf);
+		Assert.Equal (offer ? 5 : 3, Gc.Situation);
 		Assert.Equal (Math.Max (score, best), PlayerPrefs.GetInt ("Score"));
 	}
 
@@ -187,17 +185,17 @@ public class MenuTests : Rounds {
 	public void Dialogs_OneAtATime_RestoreOnlyTheCurrentScreen(){
 		Launch ();
 		Do ("click GameController.Setting", "wait 1", "click GameController.setRestoreFail true");
-		Assert.True (GC.RestoreFail.activeSelf);
-		Assert.False (GC.SettingPanel.gameObject.activeSelf);
+		Assert.True (Gc.RestoreFail.activeSelf);
+		Assert.False (Gc.SettingPanel.gameObject.activeSelf);
 		Do ("click GameController.setPruchaseSuccess true", "click GameController.setRating true");
-		Assert.False (GC.PS.activeSelf || GC.Rate.activeSelf);
+		Assert.False (Gc.PS.activeSelf || Gc.Rate.activeSelf);
 		Do ("click GameController.setRestoreFail false");
-		Assert.False (GC.RestoreFail.activeSelf || GC.activeDialog);
-		Assert.True (Showing (GC.SettingPanel));
-		Assert.Equal (1, GC.SettingPanel.alpha);
-		Assert.False (GC.MainPanel.gameObject.activeSelf || GC.ResultPanel.gameObject.activeSelf);
+		Assert.False (Gc.RestoreFail.activeSelf || Gc.activeDialog);
+		Assert.True (Showing (Gc.SettingPanel));
+		Assert.Equal (1, Gc.SettingPanel.alpha);
+		Assert.False (Gc.MainPanel.gameObject.activeSelf || Gc.ResultPanel.gameObject.activeSelf);
 		Do ("click GameController.setPruchaseCancel true");
-		Assert.True (GC.PC.activeSelf);
+		Assert.True (Gc.PC.activeSelf);
 	}
 
 	[Theory]
@@ -206,8 +204,8 @@ public class MenuTests : Rounds {
 	public void ChangeGameMode_OutOfRange_LeavesAllFalse(int mode){
 		Launch ();
 		Do ("click GameController.ChangeGameMode " + mode, "key Escape");
-		Assert.DoesNotContain (true, GC.gamePlay);
-		Assert.False (Showing (GC.QuitPanel));
+		Assert.DoesNotContain (true, Gc.gamePlay);
+		Assert.False (Showing (Gc.QuitPanel));
 	}
 
 	[Theory]
@@ -234,8 +232,8 @@ public class MenuTests : Rounds {
 		Launch ();
 		StartRound ();
 		Finish (10);
-		Assert.Equal (3, GC.Situation);
-		Assert.Equal (prompt, GC.Rate.activeSelf);
+		Assert.Equal (3, Gc.Situation);
+		Assert.Equal (prompt, Gc.Rate.activeSelf);
 	}
 
 	[Fact]

@@ -6,6 +6,8 @@ using Xunit;
 [assembly: CollectionBehavior (DisableTestParallelization = true)]
 
 public abstract class Play {
+	protected static GameController Gc => GameController.instance;
+
 	/// <summary>Lays out a fresh scene with a fixed random sequence; Launch wakes it.</summary>
 	protected Play(){
 		Scene.Build ();

@@ -10,7 +10,6 @@ using Xunit;
 
 public abstract class Rider : Play {
 	protected static CharacterMovement Cm => CharacterMovement.instance;
-	protected static GameController Gc => GameController.instance;
 	protected static bool Shown(Component c) => c.gameObject.activeSelf;
 
 	/// <summary>The good player rides until done() holds.</summary>
