@@ -1,7 +1,8 @@
 // The host's part of the start: turns a typed command into what Unity and the phone would do (a
 // button's OnClick, the tilt, a touch, a key, time passing, the app leaving the foreground, the
-// network), and reads back one line of state. No game logic.
+// network, the remote config server's odds), and reads back one line of state. No game logic.
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Reflection;
@@ -43,6 +44,9 @@ public static class Host {
 				: w [1] == "carrier" ? NetworkReachability.ReachableViaCarrierDataNetwork
 				: w [1] == "lan" ? NetworkReachability.ReachableViaLocalAreaNetwork
 				: throw new ArgumentException ("net none|carrier|lan");
+			break;
+		case "cargo":
+			Evsarix.Evsarix.GetCargo () [w [1]] = new Hashtable { { "entry", new Hashtable { { "poss", int.Parse (w [2], Inv) } } } };
 			break;
 		default:
 			throw new ArgumentException ("unknown command: " + w [0]);

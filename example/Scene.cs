@@ -74,7 +74,7 @@ public static class Scene {
 		// The scripts.
 		GameObject game = Obj ("Game");
 		SoundManager sound = game.AddComponent<SoundManager> ();
-		sound.Bgm = Source (game, "Bgm", 0);
+		sound.Bgm = Source (game, "Bgm", 0); // the one music source, GameController.BGM too
 		sound.SoundBGM = new[] { Clip ("Bgm1", 0), Clip ("Bgm2", 0) };
 		sound.Sound = new[] { Source (game, "Up", 0.3f), Source (game, "Down", 0.3f), Source (game, "Fail", 1), Source (game, "Loop", 0) };
 		sound.Boy = Voices (game, "Boy");
@@ -103,7 +103,7 @@ public static class Scene {
 		gc.Score1T = score;
 		gc.Score2T = scoreBg;
 		gc.BestScore = UI ("BestScore", result.gameObject).AddComponent<Text> ();
-		gc.BGM = Source (game, "BGM", 0);
+		gc.BGM = sound.Bgm;
 		gc.DBGM = new[] { Clip ("Music1", 0), Clip ("Music2", 0) };
 		gc.MainButton = mainButton;
 		gc.ShowCharacter = UI ("ShowCharacter");

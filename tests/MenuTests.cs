@@ -47,11 +47,13 @@ public class MenuTests : Rounds {
 		Do ("touch 300", "click SoundController.MoveBar SliderControl");
 		Assert.Equal (0.5f, PlayerPrefs.GetFloat ("ALLSound"));
 		Assert.Equal (300, Engine.Find ("SliderControl").transform.position.x);
-		Assert.Equal (0.5f, SoundManager.instance.Bgm.volume);
+		// one music track plays, and it follows the slider
+		Assert.Same (Gc.BGM, Assert.Single (Engine.FindComponent<SoundController> ().ALLSound, s => s.isPlaying));
+		Assert.Equal (0.5f, Gc.BGM.volume);
 		Assert.Equal (0.05f, SoundManager.instance.Sound [3].volume, 4);
 		Do ("touch 20", "click SoundController.MovebarWithClick SliderMain");
 		Assert.Equal (100, Engine.Find ("SliderMain").transform.position.x);
-		Assert.Equal (0f, SoundManager.instance.Bgm.volume);
+		Assert.Equal (0f, Gc.BGM.volume);
 		Muted (true);
 		Do ("click SoundController.SwitchSound");
 		Assert.Equal (1f, PlayerPrefs.GetFloat ("ALLSound"));

@@ -83,11 +83,26 @@ public class StoreTests : Play {
 	[Fact]
 	public void J17_RemoteOdds(){
 		Launch ();
-		Hashtable cargo = Evsarix.Evsarix.GetCargo ();
-		cargo ["takeOverPoss"] = Odds ("poss", 33);
-		cargo ["highScorePoss"] = Odds ("poss", 80);
+		Do ("cargo takeOverPoss 33", "cargo highScorePoss 80");
 		StartRound ();
 		Assert.Equal (new[] { 33, 50, 80 }, new[] { GC.poss, GC.videoRandom, GC.highScoreRandom });
+	}
+
+	[Fact]
+	public void ProductMessageForRemoveAdTurnsAdsOff(){
+		Launch ();
+		Func<string, int, ProductMessage> message = (package, quantity) => H.ToProductMessage (new Hashtable { { "msgType", "purchase" }, { "attachment", new Hashtable () },
+			{ "packageId", package }, { "productPackageBundles", new ArrayList { new Hashtable { { "product", new Hashtable { { "productId", "p1" }, { "productType", "NonConsumable" } } }, { "quantity", quantity } } } } });
+		EvsarixSetup es = EvsarixSetup.instance;
+		Func<string> adsState = () => string.Join (" ", PlayerPrefs.GetInt ("RemoveAd"), EvsarixController.adView.state, string.Join (",", es.RemoveAdImage.Select (i => i.color.a)),
+			string.Join (",", es.RemoveAdEvent.Select (e => e.enabled)), string.Concat (Enumerable.Range (0, 13).Select (n => PlayerPrefs.GetInt ("CharacterState" + n))));
+		string before = adsState ();
+		foreach (ProductMessage m in new[] { message ("removead", 0), message ("coins", 1) }) {
+			EvsarixController.Instance.OnProductMessageReceive (m);
+			Assert.Equal (before, adsState ());
+		}
+		EvsarixController.Instance.OnProductMessageReceive (message ("removead", 1));
+		Assert.Equal ("1 removed 0.5,0.5 False,False 1111111111111", adsState ());
 	}
 
 	[Theory]
