@@ -169,7 +169,7 @@ public class BezierCollider2D : MonoBehaviour {
 						}
 					}
 					count++;
-				} while (count < pointsQuantity);
+				} while (count <= pointsQuantity);
 				// The high scan starts at index 2, so the first two points are never marked high.
 				count = 2;
 				do {
@@ -229,11 +229,10 @@ public class BezierCollider2D : MonoBehaviour {
 			
 			if (render == null) {
 				render = transform.GetChild (0).gameObject.GetComponent<LineRenderer> ();
+				render.material = new Material(Shader.Find("Diffuse"));
 			}
 			
 			render.SetVertexCount (LP.Count);
-			// This allocates a new material on each call.
-			render.material = new Material(Shader.Find("Diffuse"));
 
 			if (GroundSpecialLine == null) {
 				GroundSpecialLine = transform.GetChild (1).gameObject;

@@ -13,6 +13,7 @@ public class CharacterMovement : MonoBehaviour {
     public static CharacterMovement instance;
     public bool pause;
     public Vector3 prePosition;
+    Vector3 startPosition;
     public Transform yDetection;
     public bool IsGrounded;
     public float speed;
@@ -85,12 +86,13 @@ public class CharacterMovement : MonoBehaviour {
     public float preSpeed;
 
     /// <summary>
-    /// prePosition is captured here so both reset methods can return the character to its starting
-    /// x and z.
+    /// Both are captured here: startPosition is where the full restart returns the character's x
+    /// and z; prePosition, where a continue resumes, moves to the place of each death.
     /// </summary>
     private void Awake(){
         instance = this;
         prePosition = transform.position;
+        startPosition = transform.position;
     }
 
     // Use this for initialization
@@ -659,7 +661,7 @@ public class CharacterMovement : MonoBehaviour {
         totalCount = 0;
         path.Clear ();
         FirstStep = false;
-		transform.position = prePosition;
+		transform.position = startPosition;
         transform.position = new Vector3 (transform.position.x, 5, transform.position.z);
         count = 0;
         Score = 0;

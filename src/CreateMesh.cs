@@ -74,7 +74,7 @@ public class CreateMesh : MonoBehaviour {
 
             uv = new Vector2[33];
             for (int i = 0; i < 31; i++)
-                uv[i+1] = new Vector2((vertices[i+1].x-vertices[0].x)/(vertices[vertices.Length-1].x-vertices[0].x), (vertices[i+1].y+30)/50);
+                uv[i+1] = new Vector2((vertices[i+1].x-vertices[0].x)/(vertices[vertices.Length-1].x-vertices[0].x), (vertices[i+1].y+30)/45);
 
             uv[0] = new Vector2(0f, 0f);
             uv[32] = new Vector2(1f, 0f);
@@ -94,6 +94,7 @@ public class CreateMesh : MonoBehaviour {
     /// </summary>
     public void UpdateMeshOnce(){
         for(n = 0; n < 11; n++){
+            Destroy(meshFilterObject[n].sharedMesh);
             mesh = new Mesh();
             meshFilterObject[n].mesh = mesh;
             mesh.Clear();
@@ -136,6 +137,7 @@ public class CreateMesh : MonoBehaviour {
     /// Rebuilds only the mesh of one line after that line has been updated.
     /// </summary>
     public void UpdateMeshOncebyIndex(int index){
+        Destroy(meshFilterObject[index].sharedMesh);
         mesh = new Mesh();
         meshFilterObject[index].mesh = mesh;
         mesh.Clear();
@@ -178,6 +180,7 @@ public class CreateMesh : MonoBehaviour {
     IEnumerator UpdateMesh(){
         while(true){
             for(n = 0; n < 11; n++){
+                Destroy(meshFilterObject[n].sharedMesh);
                 mesh = new Mesh();
                 meshFilterObject[n].mesh = mesh;
                 mesh.Clear();

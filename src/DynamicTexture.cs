@@ -76,9 +76,9 @@ public class DynamicTexture : MonoBehaviour
         int pixelNum = 1;
 
         int col = 0,row = 0;
-        int gcol = 0 ,grow = 0;
+        int gcol = 0 ,grow = 1;
 
-        for (int i = 0;i < textureSizeX;i++)
+        for (int i = 0;i < textureSizeX && gcol < Line.Count;i++)
         {
             colSum  = Round2dp(Line[col][row].x) *10;
             gSum = Round2dp(Line[gcol][grow].x) * 10;
@@ -128,7 +128,8 @@ public class DynamicTexture : MonoBehaviour
         // SetPixel changes only reach the GPU after Apply.
         dTexture.Apply();
 
-        dSprite = Sprite.Create(dTexture, new Rect(0f,0f,dTexture.width,dTexture.height), new Vector2(0.5f, 0.5f));
+        if (dSprite == null)
+            dSprite = Sprite.Create(dTexture, new Rect(0f,0f,dTexture.width,dTexture.height), new Vector2(0.5f, 0.5f));
         MaskPanel.sprite = dSprite;
     }
  

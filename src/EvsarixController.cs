@@ -66,7 +66,7 @@ public class EvsarixController : MonoBehaviour, ITakeoverCallback, IEvsarixCallb
 				ChangeCharacter.instance.RefreshCharacter(unlockChar);
 			}
 		}
-		if (contin == true) {
+		if (contin == true && playingTakeOver) {
 			GameController.instance.ReplayTheRound ();
 		}
 		contin = false;

@@ -334,6 +334,7 @@ public class GenerationLine : MonoBehaviour {
 
 		while (x < count) {
 			GroundType [x] = 4;
+			GroundTypeDown [x] = false;
 			UpdateLocation(createdObject [x],createdObjectScript [x],x,false,true);
 			x++;
 		}

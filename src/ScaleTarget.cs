@@ -32,7 +32,7 @@ public class ScaleTarget : MonoBehaviour {
 
     /// <summary>
     /// Each step closes 10% of the remaining gap every 0.03 s. Lerp only approaches the target, so
-    /// the loop ends once float rounding reaches it, which can take many steps.
+    /// the loop ends once the gap is under 0.001.
     /// </summary>
     IEnumerator scaleAniamtion()
     {
@@ -44,7 +44,7 @@ public class ScaleTarget : MonoBehaviour {
             // right of the bar's origin.
             head.anchoredPosition = new Vector3(Width * mySelf.localScale.x + mySelf.anchoredPosition.x, head.anchoredPosition.y);
             yield return new WaitForSeconds(0.03f);
-        } while (mySelf.localScale.x < targetValue);
+        } while (targetValue - mySelf.localScale.x > 0.001f);
         Debug.Log(mySelf.localScale.x + " " + targetValue);
         
     }

@@ -88,8 +88,8 @@ public class SoundManager : MonoBehaviour {
     public void PlayDownSound()
     {
         Sound[1].Play();
-        // Only Boy and Girl milestone lines block this; Man and Woman are not checked.
-        if (!Boy[0].isPlaying && !Girl[0].isPlaying)
+        // No new line starts while a milestone line (index 0) plays.
+        if (!Boy[0].isPlaying && !Girl[0].isPlaying && !Man[0].isPlaying && !Woman[0].isPlaying)
         {
             randomNum = Random.Range(0, 100);
             if (poss >= randomNum)

@@ -56,6 +56,7 @@ public class HelperTests : Play {
 		DynamicTexture dt = new GameObject ("Mask").AddComponent<DynamicTexture> ();
 		dt.MaskPanel = new GameObject ("MaskPanel").AddComponent<Image> ();
 		Do ("wait 0.02");
+		Assert.NotNull (dt.MaskPanel.sprite); // the first pass, over the zero points, stops at the last list
 		// two lists of points 2 apart, level at 10 to x 40, down to -10 at x 60, up to 5 at x 88
 		for (int g = 0; g < 62; g++)
 			dt.UpdateLine (g / 31, g % 31, new Vector2 (g <= 20 ? g * 2 : g * 2 + 18, g <= 20 ? 10 : g < 35 ? -10 : 5));
@@ -66,7 +67,7 @@ public class HelperTests : Play {
 			Assert.True (Enumerable.Range (n, 500 - n).All (y => mask.GetPixel (x, y) == Color.clear), "column " + x);
 			return n - 1;
 		};
-		Assert.Equal (new[] { 350, 150, 150, 150, 300 }, new[] { top (100), top (700), top (790), top (830), top (950) });
+		Assert.Equal (new[] { 350, 350, 150, 150, 150, 300 }, new[] { top (0), top (100), top (700), top (790), top (830), top (950) });
 		Assert.All (new[] { 450, 500, 550 }, x => Assert.InRange (top (x), 747 - x, 753 - x));
 	}
 

@@ -34,7 +34,7 @@ namespace UnityEngine
 		public Color color = Color.white;
 	}
 
-	public class MeshFilter : Component { public Mesh mesh; }
+	public class MeshFilter : Component { public Mesh mesh; public Mesh sharedMesh => mesh; }
 
 	public class Mesh : Object
 	{
