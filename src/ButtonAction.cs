@@ -18,9 +18,8 @@ public class ButtonAction : MonoBehaviour {
 			Hashtable data = new Hashtable();
 			data.Add("score", GameController.instance.Score);
 			EvsarixSetup.instance.FlurryReporter("Tap Share Score",data);
-			// The shared text names the Play Store link whatever the platform; shareContent2 and
-			// the address constants are not used.
-			EventNativePlugin.Share(mainTitle, shareContent1+GameController.instance.Score+" points in Hover Rider! http://play.google.com/store/apps/details?id=com.pelmevelbrands.google.hoverrider");
+			// The shared text names the Play Store link whatever the platform.
+			EventNativePlugin.Share(mainTitle, shareContent1+GameController.instance.Score+shareContent2+AndroidApkAddress);
 		}else{
 			EvsarixSetup.instance.PopUpWarningInternet(true);
 		}
