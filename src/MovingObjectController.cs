@@ -64,12 +64,12 @@ public class MovingObjectController : MonoBehaviour {
 			}
 			// Integer division: the upper bound of the pause goes from 10 down by 1 for every 20
 			// points, never below 5.
-			randomTimeM = 10 - CharacterMovement.instance.Score/20;
+			randomTimeM = randomTimeMax - CharacterMovement.instance.Score/20;
 			if (randomTimeM < 5) {
 				randomTimeM = 5;
 			}
-			index = Random.Range(min, 3);
-			if (!playing && index < 3) {
+			index = Random.Range(min, animCount);
+			if (!playing && index < animCount) {
 				playing = true;
 				if (index == 0) {
 					StartCoroutine(PlayAnimation ());
