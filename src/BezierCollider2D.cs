@@ -95,7 +95,7 @@ public class BezierCollider2D : MonoBehaviour {
 			}
 			for (i = 1; i < pointsQuantity; i++) {
 			
-				points.Add((Vector2)CalculateBezierPoint(1f / pointsQuantity * i, 
+				points.Add(CalculateBezierPoint(1f / pointsQuantity * i, 
 									firstPoint,
 									handlerFirstPoint,
 									handlerSecondPoint,

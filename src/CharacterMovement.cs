@@ -711,8 +711,7 @@ public class CharacterMovement : MonoBehaviour {
     /// </summary>
     public float calculateAnagle(Vector2 from, Vector2 to){
         var dir = to - from;
-        var angle = Mathf.Atan2 (dir.y, dir.x) * Mathf.Rad2Deg;
-        return angle;
+        return Mathf.Atan2 (dir.y, dir.x) * Mathf.Rad2Deg;
     }
 
     /// <summary>

@@ -279,8 +279,7 @@ public class EvsarixSetup : MonoBehaviour
                     var dict = (Hashtable)value;
                     if (dict.ContainsKey("poss"))
                     {
-                        int poss = Convert.ToInt32(dict["poss"]);
-                        return poss;
+                        return Convert.ToInt32(dict["poss"]);
                     }
 
                 }
@@ -309,8 +308,7 @@ public class EvsarixSetup : MonoBehaviour
                     var dict = (Hashtable)value;
                     if (dict.ContainsKey("poss"))
                     {
-                        int poss = Convert.ToInt32(dict["poss"]);
-                        return poss;
+                        return Convert.ToInt32(dict["poss"]);
                     }
 
                 }
@@ -339,8 +337,7 @@ public class EvsarixSetup : MonoBehaviour
                     var dict = (Hashtable)value;
                     if (dict.ContainsKey("poss"))
                     {
-                        int poss = Convert.ToInt32(dict["poss"]);
-                        return poss;
+                        return Convert.ToInt32(dict["poss"]);
                     }
 
                 }

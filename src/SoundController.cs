@@ -63,9 +63,8 @@ public class SoundController : MonoBehaviour {
 
     public void MoveBar(RectTransform barbutton)
     {
-        // t is unused; the raw screen x is compared with RectTransform world x, which match only
-        // on a Screen Space Overlay canvas.
-        Vector3 t = Camera.main.ScreenToWorldPoint(Input.mousePosition);
+        // The raw screen x is compared with RectTransform world x, which match only on a Screen
+        // Space Overlay canvas.
         float x;
         x = Input.mousePosition.x;
         if (x < MinimunD.position.x)
@@ -84,7 +83,6 @@ public class SoundController : MonoBehaviour {
 
     public void MovebarWithClick(RectTransform bg)
     {
-        Vector3 t = Camera.main.ScreenToWorldPoint(Input.mousePosition);
         float x;
         x = Input.mousePosition.x;
         if (x < MinimunD.position.x)

@@ -112,12 +112,11 @@ namespace UnityEngine
 		}
 	}
 
-	/// <summary>No rendering: main is the first Camera made, and screen points are taken as world points.</summary>
+	/// <summary>No rendering: main is the first Camera made.</summary>
 	public class Camera : Behaviour
 	{
 		public static Camera main { get; internal set; }
 		public Camera() { if (main is null) main = this; }
-		public Vector3 ScreenToWorldPoint(Vector3 position) => position;
 	}
 
 	[AttributeUsage(AttributeTargets.Field)]

@@ -40,8 +40,7 @@ public class VirtualStoreUnityMessageHelper {
                                              ,attach.OptTable("cargo", null));
       string packageId = p.OptString("packageId", null);
       // A missing createDate or expireDate is stored as 0 rather than left unset.
-      ProductMessage pm = new ProductMessage(objectId, source, cargo, attachment, data, createDate.HasValue ? createDate.Value : 0, expireDate.HasValue ? expireDate.Value : 0, type, msgId, bundle, packageId);
-      return pm;
+      return new ProductMessage(objectId, source, cargo, attachment, data, createDate.HasValue ? createDate.Value : 0, expireDate.HasValue ? expireDate.Value : 0, type, msgId, bundle, packageId);
     }
 
     return null;
