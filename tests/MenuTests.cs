@@ -229,7 +229,7 @@ public class MenuTests : Rounds {
 	[Theory]
 	[InlineData (0, false)]
 	[InlineData (25, true)]
-	public void Mend1_RatingTimeReadBackAtStart(double hours, bool prompt){
+	public void RatingTimeReadBackAtStart(double hours, bool prompt){
 		SetHoursBack ("RatingTime", hours);
 		Launch ();
 		StartRound ();
@@ -239,7 +239,7 @@ public class MenuTests : Rounds {
 	}
 
 	[Fact]
-	public void Mend5_MutedAtVolumeZeroNotOne(){
+	public void MutedAtVolumeZeroNotOne(){
 		Launch ();
 		Do ("wait 0.1");
 		Muted (false);
