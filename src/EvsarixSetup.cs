@@ -270,10 +270,10 @@ public class EvsarixSetup : MonoBehaviour
     {
         try
         {
-            var key = Evsarix.Evsarix.GetCargo();
-            if (key.ContainsKey("takeOverPoss"))
+            var cargo = Evsarix.Evsarix.GetCargo();
+            if (cargo.ContainsKey("takeOverPoss"))
             {
-                var data = key["takeOverPoss"] as Hashtable;
+                var data = cargo["takeOverPoss"] as Hashtable;
                 foreach (var value in data.Values)
                 {
                     var dict = (Hashtable)value;
@@ -299,10 +299,10 @@ public class EvsarixSetup : MonoBehaviour
     {
         try
         {
-            var key = Evsarix.Evsarix.GetCargo();
-            if (key.ContainsKey("videoRandomPoss"))
+            var cargo = Evsarix.Evsarix.GetCargo();
+            if (cargo.ContainsKey("videoRandomPoss"))
             {
-                var data = key["videoRandomPoss"] as Hashtable;
+                var data = cargo["videoRandomPoss"] as Hashtable;
                 foreach (var value in data.Values)
                 {
                     var dict = (Hashtable)value;
@@ -328,10 +328,10 @@ public class EvsarixSetup : MonoBehaviour
     {
         try
         {
-            var key = Evsarix.Evsarix.GetCargo();
-            if (key.ContainsKey("highScorePoss"))
+            var cargo = Evsarix.Evsarix.GetCargo();
+            if (cargo.ContainsKey("highScorePoss"))
             {
-                var data = key["highScorePoss"] as Hashtable;
+                var data = cargo["highScorePoss"] as Hashtable;
                 foreach (var value in data.Values)
                 {
                     var dict = (Hashtable)value;

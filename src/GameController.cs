@@ -271,35 +271,35 @@ public class GameController : MonoBehaviour {
 		DateTime nowT = DateTime.Now;
 		TimeSpan differentT = nowT - ChangeCharacter.instance.startT;
 		float differentTHour = (float)differentT.TotalHours;
-		float temt;
+		float hoursLeft;
 		if (ChangeCharacter.instance.timeUnlock < 1) {
-			temt = 1f - differentTHour;
-			if (temt > 0) {
-				ButtonAction.instance.AddNotification (Mathf.RoundToInt (temt * 60f * 60f));
+			hoursLeft = 1f - differentTHour;
+			if (hoursLeft > 0) {
+				ButtonAction.instance.AddNotification (Mathf.RoundToInt (hoursLeft * 60f * 60f));
 			}
 		} 
 		
 		
 		if (ChangeCharacter.instance.timeUnlock < 2) {
-			temt = 24f - differentTHour;
-			if (temt > 0) {
-				ButtonAction.instance.AddNotification (Mathf.RoundToInt (temt * 60f * 60f));
+			hoursLeft = 24f - differentTHour;
+			if (hoursLeft > 0) {
+				ButtonAction.instance.AddNotification (Mathf.RoundToInt (hoursLeft * 60f * 60f));
 			}
 		} 
 
 		
 		if (ChangeCharacter.instance.timeUnlock < 3) {
-			temt = 48f - differentTHour;
-			if (temt > 0) {
-				ButtonAction.instance.AddNotification (Mathf.RoundToInt (temt * 60f * 60f));
+			hoursLeft = 48f - differentTHour;
+			if (hoursLeft > 0) {
+				ButtonAction.instance.AddNotification (Mathf.RoundToInt (hoursLeft * 60f * 60f));
 			}
 		} 
 
 		
 		if (ChangeCharacter.instance.timeUnlock < 4) {
-			temt = 72f - differentTHour;
-			if (temt > 0) {
-				ButtonAction.instance.AddNotification (Mathf.RoundToInt (temt * 60f * 60f));
+			hoursLeft = 72f - differentTHour;
+			if (hoursLeft > 0) {
+				ButtonAction.instance.AddNotification (Mathf.RoundToInt (hoursLeft * 60f * 60f));
 			}
 		}
 	}
@@ -329,35 +329,35 @@ public class GameController : MonoBehaviour {
 			DateTime nowT = DateTime.Now;
 			TimeSpan differentT = nowT - ChangeCharacter.instance.startT;
 			float differentTHour = (float)differentT.TotalHours;
-			float temt;
+			float hoursLeft;
 			if (ChangeCharacter.instance.timeUnlock < 1) {
-				temt = 1f - differentTHour;
-				if (temt > 0) {
-					ButtonAction.instance.AddNotification (Mathf.RoundToInt (temt * 60f * 60f));
+				hoursLeft = 1f - differentTHour;
+				if (hoursLeft > 0) {
+					ButtonAction.instance.AddNotification (Mathf.RoundToInt (hoursLeft * 60f * 60f));
 				}
 			} 
 			
 			
 			if (ChangeCharacter.instance.timeUnlock < 2) {
-				temt = 24f - differentTHour;
-				if (temt > 0) {
-					ButtonAction.instance.AddNotification (Mathf.RoundToInt (temt * 60f * 60f));
+				hoursLeft = 24f - differentTHour;
+				if (hoursLeft > 0) {
+					ButtonAction.instance.AddNotification (Mathf.RoundToInt (hoursLeft * 60f * 60f));
 				}
 			} 
 
 			
 			if (ChangeCharacter.instance.timeUnlock < 3) {
-				temt = 48f - differentTHour;
-				if (temt > 0) {
-					ButtonAction.instance.AddNotification (Mathf.RoundToInt (temt * 60f * 60f));
+				hoursLeft = 48f - differentTHour;
+				if (hoursLeft > 0) {
+					ButtonAction.instance.AddNotification (Mathf.RoundToInt (hoursLeft * 60f * 60f));
 				}
 			} 
 
 			
 			if (ChangeCharacter.instance.timeUnlock < 4) {
-				temt = 72f - differentTHour;
-				if (temt > 0) {
-					ButtonAction.instance.AddNotification (Mathf.RoundToInt (temt * 60f * 60f));
+				hoursLeft = 72f - differentTHour;
+				if (hoursLeft > 0) {
+					ButtonAction.instance.AddNotification (Mathf.RoundToInt (hoursLeft * 60f * 60f));
 				}
 			}
 		} else {
